@@ -19,11 +19,9 @@ namespace KNmConchWCF
 
         public static void Main(string[] args)
         {
-            using (Open(args[0], args[1]))
-            {
-                Console.WriteLine("Listening on net.tcp://" + args[0] + "/" + args[1]);
-                System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
-            }
+            Open(args[0], args[1]);
+            Console.WriteLine("Listening on net.tcp://" + args[0] + "/" + args[1]);
+            System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
 
         public static ServiceHost Open(string server, string service)
