@@ -603,13 +603,16 @@ namespace KNmConchBD
             }
         }
         /// <summary>
-        /// Each call creates a new channel and replaces com. The previous channel is not closed
-        /// here.
+        /// Each call aborts the previous channel, if any, then creates a new one and replaces com.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB )
         {
             g_valueA = valueA;
             g_valueB = valueB;               
+            if (com != null)
+            {
+                ((System.ServiceModel.IClientChannel)com).Abort();
+            }
             ServiceWrapper<global::KNmConchBD.ServiceReference.IKNmConchWCF> w;
             w = new ServiceWrapper< global::KNmConchBD.ServiceReference.IKNmConchWCF>(valueA, valueB);
             com = w.Channel;            
