@@ -29,8 +29,8 @@ namespace KNmConchBD
         /// Endpoint arguments saved by Set_Appserver so InicializaServer can build a new channel
         /// without the caller supplying them again.
         /// </summary>
-        private String g_valueA;
-        private String g_valueB;
+        private String g_server;
+        private String g_service;
         /// <summary>
         /// On a communication or timeout failure this reconnects, logs in again and retries once.
         /// If that retry also fails, its exception leaves this method unwrapped.
@@ -594,7 +594,7 @@ namespace KNmConchBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_service);
             // The login outputs go into the g_ fields, so they are not returned to the caller of
             // the retried method.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -605,16 +605,16 @@ namespace KNmConchBD
         /// <summary>
         /// Each call aborts the previous channel, if any, then creates a new one and replaces com.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB )
+        public void Set_Appserver(string server, string service )
         {
-            g_valueA = valueA;
-            g_valueB = valueB;               
+            g_server = server;
+            g_service = service;               
             if (com != null)
             {
                 ((System.ServiceModel.IClientChannel)com).Abort();
             }
             ServiceWrapper<global::KNmConchBD.ServiceReference.IKNmConchWCF> w;
-            w = new ServiceWrapper< global::KNmConchBD.ServiceReference.IKNmConchWCF>(valueA, valueB);
+            w = new ServiceWrapper< global::KNmConchBD.ServiceReference.IKNmConchWCF>(server, service);
             com = w.Channel;            
         }
         ServiceReference.IKNmConchWCF com;
