@@ -127,11 +127,11 @@ namespace KNmConchBD
          
             try
             {                
-               object RowData0 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pData, ref OwnerData);
+               object RowData = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pData, ref OwnerData);
                 // The caller's Params is always reset to "" after a successful call; what the
                 // service writes back into pData is not returned.
                 Params = "";
-               return RowData0;                
+               return RowData;                
             }
             catch (FaultException Ex)
             {
@@ -141,17 +141,17 @@ namespace KNmConchBD
             {
                 // Tipicamente con conch ocurre al usar tempo de inactividad
                 InicializaServer();
-                object RowData0 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pData, ref OwnerData);
+                object RowData = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pData, ref OwnerData);
                 Params = "";
-                return RowData0;
+                return RowData;
             }
             catch (TimeoutException)
             {
                 // Si se cae el servicio o se apaga el equipo con el servidor levantado 
                 InicializaServer();
-                object RowData0 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pData, ref OwnerData);
+                object RowData = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pData, ref OwnerData);
                 Params = "";
-                return RowData0;                                
+                return RowData;                                
             }
             catch (Exception Ex)
             {
@@ -373,9 +373,9 @@ namespace KNmConchBD
             }                                    
             try
             {      
-                object[] pDataouTX;
-                int Result = com.Generic(pData, out pDataouTX);
-                pDataOUT = pDataouTX;
+                object[] pArrDataOUT;
+                int Result = com.Generic(pData, out pArrDataOUT);
+                pDataOUT = pArrDataOUT;
                 return Result;
                 
             }
@@ -457,9 +457,9 @@ namespace KNmConchBD
             {
                 Object[] pData;
                 pData = (Object[])pArrPrograma;
-                object[] pDataouTX;
-                com.BuscarPathProgramaArreglo(pData, pStParams, pStTipUsua, pStCodUsua, out pDataouTX);
-                pDataOUT = pDataouTX;
+                object[] pArrDataOUT;
+                com.BuscarPathProgramaArreglo(pData, pStParams, pStTipUsua, pStCodUsua, out pArrDataOUT);
+                pDataOUT = pArrDataOUT;
             }
             catch (System.ServiceModel.FaultException Ex)
             {
@@ -549,9 +549,9 @@ namespace KNmConchBD
             {
                 object[] pData;
                 pData = (Object[])pDataIN;
-                object[] pDataouTX;
-                int Result = com.EjecutarSQL(pData, out pDataouTX, out pStError);
-                pDataOUT = pDataouTX;
+                object[] pArrDataOUT;
+                int Result = com.EjecutarSQL(pData, out pArrDataOUT, out pStError);
+                pDataOUT = pArrDataOUT;
                 return Result;
             }
             catch (System.ServiceModel.FaultException Ex)
@@ -564,9 +564,9 @@ namespace KNmConchBD
                 InicializaServer();
                 object[] pData;
                 pData = (Object[])pDataIN;
-                object[] pDataouTX;
-                int Result = com.EjecutarSQL(pData, out pDataouTX, out pStError);
-                pDataOUT = pDataouTX;
+                object[] pArrDataOUT;
+                int Result = com.EjecutarSQL(pData, out pArrDataOUT, out pStError);
+                pDataOUT = pArrDataOUT;
                 return Result;                         
                 
                 
@@ -577,9 +577,9 @@ namespace KNmConchBD
                 InicializaServer();
                 object[] pData;
                 pData = (Object[])pDataIN;
-                object[] pDataouTX;
-                int Result = com.EjecutarSQL(pData, out pDataouTX, out pStError);
-                pDataOUT = pDataouTX;
+                object[] pArrDataOUT;
+                int Result = com.EjecutarSQL(pData, out pArrDataOUT, out pStError);
+                pDataOUT = pArrDataOUT;
                 return Result;                                
             }        
             catch (Exception Ex)
