@@ -115,7 +115,7 @@ namespace KNmConchBD
                 Params = "";
             }
             object[] pData;
-            if (((Params is object[])) && !(Params is DBNull))
+            if (Params is object[])
             {
                 pData = (object[])Params;
             }
@@ -362,7 +362,7 @@ namespace KNmConchBD
         public int Generic(object pDataIN, out object pDataOUT)
         {
             object[] pData;
-            if ((pDataIN is DBNull) == true)
+            if (pDataIN is DBNull)
             {
                 pData = new Object[1];
                 pData[0] = "";
@@ -487,8 +487,7 @@ namespace KNmConchBD
             {
                 object[] pData;
                 pData = (Object[])pDataIN;
-                int Result =  com.GenerarRMT(pData);
-                return Result;
+                return com.GenerarRMT(pData);
              }
             catch (System.ServiceModel.FaultException Ex)
             {
@@ -613,9 +612,7 @@ namespace KNmConchBD
             {
                 ((System.ServiceModel.IClientChannel)com).Abort();
             }
-            ServiceWrapper<global::KNmConchBD.ServiceReference.IKNmConchWCF> w;
-            w = new ServiceWrapper< global::KNmConchBD.ServiceReference.IKNmConchWCF>(server, service);
-            com = w.Channel;            
+            com = new ServiceWrapper<ServiceReference.IKNmConchWCF>(server, service).Channel;
         }
         ServiceReference.IKNmConchWCF com;
        
